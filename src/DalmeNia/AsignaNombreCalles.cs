@@ -4,7 +4,6 @@ using Digi21.DigiNG;
 using Digi21.DigiNG.Entities;
 using Digi21.DigiNG.Plugin.Command;
 using Digi21.Digi3D;
-using Digi21.DigiNG.Entities.Primitives;
 using System.Collections.Generic;
 using Digi21.Math;
 using System.Windows.Forms;
