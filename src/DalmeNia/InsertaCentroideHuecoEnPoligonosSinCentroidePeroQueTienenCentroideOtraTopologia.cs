@@ -44,10 +44,9 @@ namespace DalmeNia
                 Code códigoAñadir = new Code(Args[3]);
 
                 var contornos = TopologyAnalyzer.AnalyzeTopology(entidadesOrigen, true).ToList();
-                // Texts are filtered with the whole first argument as a single code, unlike the
-                // lines, which split it into several codes.
+                // Texts are filtered by any of the topology codes, as the lines are.
                 var textoCentroides = DigiNG.DrawingFile.NoEliminadas().OfType<ReadOnlyText>().
-                    Where(t => t.TieneElCódigo(Args[0])).ToList();
+                    QueTenganAlgúnCódigo(Args[0].Split()).ToList();
 
                 // Pone los centroides del texto en los contornos
                 TopologyAnalyzer.AnalyzeCentroids(contornos, textoCentroides);

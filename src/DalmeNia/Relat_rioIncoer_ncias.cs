@@ -108,12 +108,11 @@ namespace DalmeNia
                             .ToList(); //Para poder iterarla de nuevo
 
                 // The callback runs for polygons holding more than one label; the texts are
-                // filtered by the first argument, so the labels are expected to share a topology
-                // code.
+                // filtered by any of the topology codes, as the lines are.
                 TopologyAnalyzer.AnalyzeCentroids(topología,
                     DigiNG.DrawingFile.NoEliminadas() //Solo las no eliminadas
                     .OfType<ReadOnlyText>()
-                    .Where(t => t.TieneElCódigo(Args[0])), //Textos que tengan el código correspondiente
+                    .QueTenganAlgúnCódigo(Args[0].Split()), //Textos que tengan alguno de los códigos
                     (loop, duplicadas) =>
                 {
                     List<ReadOnlyText> duplicadasTexto = new List<ReadOnlyText>();
