@@ -81,7 +81,7 @@ namespace Digi21.Digi3D
 
         private static double LeeNúmero(string texto) => double.Parse(texto, CultureInfo.InvariantCulture);
 
-        private static string Escribe(Entity entidad)
+        public static string Escribe(Entity entidad)
         {
             string códigos = string.Join(",", entidad.Codes.Select(c => c.Name));
             if (entidad is ReadOnlyText texto)

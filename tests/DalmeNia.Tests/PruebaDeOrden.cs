@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
@@ -73,21 +72,11 @@ namespace DalmeNia.Tests
         }
 
         /// <summary>
-        /// Las entidades no eliminadas, como "L códigos x,y,z …" o "T códigos x,y,z altura texto".
+        /// Las entidades no eliminadas, escritas como las escribe el programa.
         /// </summary>
         protected static List<string> Dibujo() => DigiNG.DrawingFile.NoEliminadas().Select(Describe).ToList();
 
-        protected static string Describe(Entity entidad)
-        {
-            string códigos = string.Join(",", entidad.Codes.Select(c => c.Name));
-            if (entidad is ReadOnlyText texto)
-                return "T " + códigos + " " + Describe(texto.Coordinate) + " " + Número(texto.TextHeight) + " " + texto.Txt;
-            return "L " + códigos + " " + string.Join(" ", ((ReadOnlyLine)entidad).Points.Select(Describe));
-        }
-
-        private static string Describe(Point3D p) => Número(p.X) + "," + Número(p.Y) + "," + Número(p.Z);
-
-        private static string Número(double número) => número.ToString(CultureInfo.InvariantCulture);
+        protected static string Describe(Entity entidad) => Programa.Escribe(entidad);
 
         /// <summary>
         /// Los textos nuevos con ese código.
