@@ -43,16 +43,14 @@ namespace Digi21.Digi3D
 
     public abstract class Task
     {
-        protected Task(Entity entity, int number, string description, TaskSeverity severity)
+        protected Task(Entity entity, string description, TaskSeverity severity)
         {
             Entity = entity;
-            Number = number;
             Description = description;
             Severity = severity;
         }
 
         public Entity Entity { get; }
-        public int Number { get; }
         public string Description { get; }
         public TaskSeverity Severity { get; }
     }
@@ -60,7 +58,7 @@ namespace Digi21.Digi3D
     public class TaskEntityGotoPoint : Task
     {
         public TaskEntityGotoPoint(Point3D point, Entity entity, int number, string description, TaskSeverity severity)
-            : base(entity, number, description, severity)
+            : base(entity, description, severity)
         {
             Point = point;
         }
@@ -71,7 +69,7 @@ namespace Digi21.Digi3D
     public class TaskZoomEntity : Task
     {
         public TaskZoomEntity(Entity entity, int number, string description, TaskSeverity severity)
-            : base(entity, number, description, severity)
+            : base(entity, description, severity)
         {
         }
     }
