@@ -58,6 +58,8 @@ namespace DalmeNia
                 // Only the contours found here are considered; lines outside the code list never
                 // become borders or holes.
                 var contornos = TopologyAnalyzer.AnalyzeTopology(entidadesOrigen, true).ToList();
+                // A non-deleted text inside a contour becomes its centroid, so labelled contours are skipped.
+                TopologyAnalyzer.AnalyzeCentroids(contornos, DigiNG.DrawingFile.NoEliminadas().OfType<ReadOnlyText>());
 
                 // Dado que los topologycenter solo devuelven los contornos por separado, necesito todas las
                 // líneas de los interiores y políginos exteriores para hacerlo yo a mano

@@ -104,10 +104,14 @@ namespace DalmeNia.Tests
             Cuadrado("INT", 4, 4, 2);
             Cuadrado("EXT,OTRO", 20, 0, 10);
             Cuadrado("INT", 24, 4, 2);
+            // Un área que ya tiene texto no se toca.
+            Cuadrado("EXT", 40, 0, 10);
+            Cuadrado("INT", 44, 4, 2);
+            Texto("OTRO", 41, 1, "Ya");
             Lanza<GeneraPoligonosYCentroidesPorCodigoExteriorInterior>("EXT INT", "EXT", "INT", "Casa", "2", "NUEVO");
             var texto = Assert.Single(Textos("NUEVO"));
             Assert.True(Dentro(texto, 0, 0, 10, 10) && !Dentro(texto, 4, 4, 6, 6));
-            Assert.Equal(new[] { "L EXT,NUEVO 0,0,0", "L EXT,OTRO 20,0,0", "L INT 24,4,0", "L INT,NUEVO 4,4,0" },
+            Assert.Equal(new[] { "L EXT 40,0,0", "L EXT,NUEVO 0,0,0", "L EXT,OTRO 20,0,0", "L INT 24,4,0", "L INT 44,4,0", "L INT,NUEVO 4,4,0" },
                 Dibujo().Where(e => e.StartsWith("L")).Select(e => string.Join(" ", e.Split(' ').Take(3))).OrderBy(e => e, StringComparer.Ordinal));
         }
 
