@@ -74,6 +74,9 @@ namespace DalmeNia
                     DigiNG.DrawingFile.Delete(centroideA);
 
                     DigiNG.RenderScene();
+                    // The next pick is taken again as the first centroid.
+                    centroideA = null;
+                    SolicitaSeleccionaEntidad();
                 }
             }
         }

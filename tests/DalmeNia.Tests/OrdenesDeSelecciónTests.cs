@@ -1,3 +1,5 @@
+using System.Linq;
+using Digi21.Digi3D;
 using Digi21.DigiNG;
 using Digi21.DigiNG.Entities;
 using Digi21.Math;
@@ -54,6 +56,13 @@ namespace DalmeNia.Tests
             orden.OnDataUp(new Point3D(5, 5, 0));
             orden.OnDataUp(new Point3D(50, 50, 0));
             Assert.Equal(new[] { "T B 50,50,0 1 Dos", "L X,B 0,0,0 10,0,0 10,10,0 0,10,0 0,0,0", "T B 5,5,0 1 Dos" }, Dibujo());
+            // Tras una sustitución, la orden pide de nuevo el centroide a modificar.
+            Assert.Equal("Selecciona el centroide a modificar", Digi3D.StatusBar.Text);
+            Cuadrado("A", 20, 0, 10);
+            Texto("A", 25, 5, "Tres");
+            orden.OnDataUp(new Point3D(25, 5, 0));
+            orden.OnDataUp(new Point3D(50, 50, 0));
+            Assert.Equal(new[] { "L B 20,0,0 30,0,0 30,10,0 20,10,0 20,0,0", "T B 25,5,0 1 Dos" }, Dibujo().Skip(3));
         }
 
         [Fact]
