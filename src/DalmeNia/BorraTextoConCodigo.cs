@@ -21,7 +21,7 @@ namespace DalmeNia
         public BorraTextoConCodigo()
         {
             GestorLicencias.CompruebaLicencia();
-            base.Initialize += new EventHandler(PonerCodigosAPoligonosSegunCentroide_Initialize);
+            base.Initialize += new EventHandler(BorraTextoConCodigo_Initialize);
         }
 
         /// <summary>
@@ -29,7 +29,7 @@ namespace DalmeNia
         /// </summary>
         /// <param name="sender">Objeto que envió el evento</param>
         /// <param name="e">Argumentos del evento</param>
-        private void PonerCodigosAPoligonosSegunCentroide_Initialize(object sender, EventArgs e)
+        private void BorraTextoConCodigo_Initialize(object sender, EventArgs e)
         {
             try
             {

@@ -23,7 +23,7 @@ namespace DalmeNia
         public CambiaCodigoPoligonoExterior()
         {
             GestorLicencias.CompruebaLicencia();
-            base.Initialize += new EventHandler(PonerCodigosAPoligonosSegunCentroide_Initialize);
+            base.Initialize += new EventHandler(CambiaCodigoPoligonoExterior_Initialize);
         }
 
         /// <summary>
@@ -31,7 +31,7 @@ namespace DalmeNia
         /// </summary>
         /// <param name="sender">Objeto que envió el evento</param>
         /// <param name="e">Argumentos del evento</param>
-        private void PonerCodigosAPoligonosSegunCentroide_Initialize(object sender, EventArgs e)
+        private void CambiaCodigoPoligonoExterior_Initialize(object sender, EventArgs e)
         {
             try
             {

@@ -23,7 +23,7 @@ namespace DalmeNia
         public DetectarLadosComunes()
         {
             GestorLicencias.CompruebaLicencia();
-            base.Initialize += new EventHandler(Bintop_Initialize);
+            base.Initialize += new EventHandler(DetectarLadosComunes_Initialize);
         }
 
         /// <summary>
@@ -31,7 +31,7 @@ namespace DalmeNia
         /// </summary>
         /// <param name="sender">Objeto que envió el evento</param>
         /// <param name="e">Argumentos del evento</param>
-        private void Bintop_Initialize(object sender, EventArgs e)
+        private void DetectarLadosComunes_Initialize(object sender, EventArgs e)
         {
             try
             {

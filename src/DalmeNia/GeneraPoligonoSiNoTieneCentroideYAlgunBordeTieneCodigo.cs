@@ -24,7 +24,7 @@ namespace DalmeNia
         public GeneraPoligonoSiNoTieneCentroideYAlgunBordeTieneCodigo()
         {
             GestorLicencias.CompruebaLicencia();
-            base.Initialize += new EventHandler(PonerCodigosAPoligonosSegunCentroide_Initialize);
+            base.Initialize += new EventHandler(GeneraPoligonoSiNoTieneCentroideYAlgunBordeTieneCodigo_Initialize);
         }
 
         /// <summary>
@@ -32,7 +32,7 @@ namespace DalmeNia
         /// </summary>
         /// <param name="sender">Objeto que envió el evento</param>
         /// <param name="e">Argumentos del evento</param>
-        private void PonerCodigosAPoligonosSegunCentroide_Initialize(object sender, EventArgs e)
+        private void GeneraPoligonoSiNoTieneCentroideYAlgunBordeTieneCodigo_Initialize(object sender, EventArgs e)
         {
             try
             {

@@ -24,7 +24,7 @@ namespace DalmeNia
         public GeneraPoligonosYCentroidesPorCodigo()
         {
             GestorLicencias.CompruebaLicencia();
-            base.Initialize += new EventHandler(PonerCodigosAPoligonosSegunCentroide_Initialize);
+            base.Initialize += new EventHandler(GeneraPoligonosYCentroidesPorCodigo_Initialize);
         }
 
         /// <summary>
@@ -32,7 +32,7 @@ namespace DalmeNia
         /// </summary>
         /// <param name="sender">Objeto que envió el evento</param>
         /// <param name="e">Argumentos del evento</param>
-        private void PonerCodigosAPoligonosSegunCentroide_Initialize(object sender, EventArgs e)
+        private void GeneraPoligonosYCentroidesPorCodigo_Initialize(object sender, EventArgs e)
         {
             try
             {

@@ -27,10 +27,10 @@ namespace DalmeNia
         public GeneraPoligonosYCentroidesPorCodigoExteriorInterior()
         {
             GestorLicencias.CompruebaLicencia();
-            this.Initialize += PonerCodigosAPoligonosSegunCentroide_Initialize;
+            this.Initialize += GeneraPoligonosYCentroidesPorCodigoExteriorInterior_Initialize;
         }
 
-        private void PonerCodigosAPoligonosSegunCentroide_Initialize(object sender, EventArgs e)
+        private void GeneraPoligonosYCentroidesPorCodigoExteriorInterior_Initialize(object sender, EventArgs e)
         {
             try
             {
