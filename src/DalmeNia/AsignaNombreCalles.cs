@@ -19,7 +19,7 @@ namespace DalmeNia
 		{
             GestorLicencias.CompruebaLicencia();
             
-			this.Initialize += new EventHandler(this.AsignaNombreCalles_Initialize);
+			this.Initialize += AsignaNombreCalles_Initialize;
 		}
 
 		private void AsignaNombreCalles_Initialize(object sender, EventArgs e)
@@ -51,7 +51,7 @@ namespace DalmeNia
                     // Only lines with exactly two codes are named. A named line carries a third
                     // code (see the later check for three), so a rerun skips lines that already
                     // have a name.
-                    if ((línea as Entity).Codes.Count == 2)
+                    if (línea.Codes.Count == 2)
                     {
                         foreach (var texto in textos)
                         {
@@ -63,13 +63,13 @@ namespace DalmeNia
                                 // the original is deleted below.
                                 var clon = línea.Clone();
 
-                                (clon as Entity).Codes.Add(new Code(texto.Txt));
+                                clon.Codes.Add(new Code(texto.Txt));
 
-                                añadibles.Add(clon as Entity);
+                                añadibles.Add(clon);
 
-                                eliminables.Add(línea as Entity);
+                                eliminables.Add(línea);
 
-                                eliminables.Add(texto as Entity);
+                                eliminables.Add(texto);
 
                                 // The first overlapping text wins, and the line gets no further
                                 // names.
@@ -93,16 +93,16 @@ namespace DalmeNia
 
                 foreach (var línea in DigiNG.DrawingFile.OfType<ReadOnlyLine>().NoEliminadas().QueTenganElCódigo(Args[0]))
                 {
-                    if ((línea as Entity).Codes.Count != 3)
+                    if (línea.Codes.Count != 3)
                     {
-                        Digi3D.Tasks.Add(new TaskEntityGotoPoint(línea.Points[0], línea as Entity, 2, "Eje sin texto de vial", TaskSeverity.Information));
+                        Digi3D.Tasks.Add(new TaskEntityGotoPoint(línea.Points[0], línea, 2, "Eje sin texto de vial", TaskSeverity.Information));
                     }
                 }
 
 
                 foreach (var texto in textos)
                 {
-                    Digi3D.Tasks.Add(new TaskEntityGotoPoint(texto.Coordinate, texto as Entity, 2, "Texto de eje de vial sin asignar", TaskSeverity.Information));
+                    Digi3D.Tasks.Add(new TaskEntityGotoPoint(texto.Coordinate, texto, 2, "Texto de eje de vial sin asignar", TaskSeverity.Information));
                 }
 
 
@@ -111,7 +111,7 @@ namespace DalmeNia
             {
                 // This runs on every exit, including the early return for missing arguments, so
                 // the command always ends.
-                base.Dispose();
+                Dispose();
             }
 		}
 	}

@@ -21,7 +21,7 @@ namespace DalmeNia
         public BorraTextoConCodigo()
         {
             GestorLicencias.CompruebaLicencia();
-            base.Initialize += new EventHandler(BorraTextoConCodigo_Initialize);
+            Initialize += BorraTextoConCodigo_Initialize;
         }
 
         /// <summary>

@@ -23,7 +23,7 @@ namespace DalmeNia
         public CambiaCodigoPoligonoExterior()
         {
             GestorLicencias.CompruebaLicencia();
-            base.Initialize += new EventHandler(CambiaCodigoPoligonoExterior_Initialize);
+            Initialize += CambiaCodigoPoligonoExterior_Initialize;
         }
 
         /// <summary>

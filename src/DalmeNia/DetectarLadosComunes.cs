@@ -23,7 +23,7 @@ namespace DalmeNia
         public DetectarLadosComunes()
         {
             GestorLicencias.CompruebaLicencia();
-            base.Initialize += new EventHandler(DetectarLadosComunes_Initialize);
+            Initialize += DetectarLadosComunes_Initialize;
         }
 
         /// <summary>

@@ -24,7 +24,7 @@ namespace DalmeNia
         public GeneraPoligonoSiNoTieneCentroideYAlgunBordeTieneCodigo()
         {
             GestorLicencias.CompruebaLicencia();
-            base.Initialize += new EventHandler(GeneraPoligonoSiNoTieneCentroideYAlgunBordeTieneCodigo_Initialize);
+            Initialize += GeneraPoligonoSiNoTieneCentroideYAlgunBordeTieneCodigo_Initialize;
         }
 
         /// <summary>

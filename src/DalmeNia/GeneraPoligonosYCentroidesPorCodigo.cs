@@ -24,7 +24,7 @@ namespace DalmeNia
         public GeneraPoligonosYCentroidesPorCodigo()
         {
             GestorLicencias.CompruebaLicencia();
-            base.Initialize += new EventHandler(GeneraPoligonosYCentroidesPorCodigo_Initialize);
+            Initialize += GeneraPoligonosYCentroidesPorCodigo_Initialize;
         }
 
         /// <summary>

@@ -51,7 +51,7 @@ namespace DalmeNia
                 // together. This keeps a second run from labelling holes that were already
                 // labelled.
                 var textoCentroides = DigiNG.DrawingFile.NoEliminadas().OfType<ReadOnlyText>().
-                    Where(t => ((Entity)t).TieneElCódigo(Args[4]) && t.Txt == textoCentroide).ToList();
+                    Where(t => t.TieneElCódigo(Args[4]) && t.Txt == textoCentroide).ToList();
 
                 // Only holes still lacking a centroid after this step receive a new text.
                 TopologyAnalyzer.AnalyzeCentroids(contornos, textoCentroides);
