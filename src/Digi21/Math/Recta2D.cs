@@ -152,9 +152,9 @@ namespace Digi21.Math
                 return a.Destino;
             else if (a.Destino.X == a.Origen.X)
             {
-                double y = a.Destino.X;
-                double x = (y - b.Origen.X) / (b.Destino.X - b.Origen.X) * (b.Destino.Y - b.Origen.Y) + b.Origen.Y;
-                return new Point2D(a.Destino.X, (y - b.Origen.X) / (b.Destino.X - b.Origen.X) * (b.Destino.Y - b.Origen.Y) + b.Origen.Y);
+                double x = a.Destino.X;
+                double y = (x - b.Origen.X) / (b.Destino.X - b.Origen.X) * (b.Destino.Y - b.Origen.Y) + b.Origen.Y;
+                return new Point2D(x, y);
             }
             else if (b.Destino.X == b.Origen.X)
             {
@@ -193,9 +193,9 @@ namespace Digi21.Math
                 d = -t1 * n2 - n1 * -t2;
                 d1 = m1 * n2 - n1 * m2;
 
-                double y = d / d1;
-                double x = (-t1 + -m1 * y) / n1;
-                return new Point2D(y, x);
+                double x = d / d1;
+                double y = (-t1 + -m1 * x) / n1;
+                return new Point2D(x, y);
             }
         }
 
