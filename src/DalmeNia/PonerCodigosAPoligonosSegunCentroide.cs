@@ -12,7 +12,7 @@ using System.Windows.Forms;
 
 namespace DalmeNia
 {
-    [Digi21.DigiNG.Plugin.Command.Command(Name = "poner_codigos_a_poligonos_segun_centroide")]
+    [Command(Name = "poner_codigos_a_poligonos_segun_centroide")]
 	public class PonerCodigosAPoligonosSegunCentroide : Command
 	{
 		public PonerCodigosAPoligonosSegunCentroide()

@@ -13,7 +13,7 @@ using System.Windows.Forms;
 
 namespace DalmeNia
 {
-    [Digi21.DigiNG.Plugin.Command.Command(Name = "SustituyeCentroideYCodigoContorno")]
+    [Command(Name = "SustituyeCentroideYCodigoContorno")]
 	public class SustituyeCentroideYCodigoContorno : Command
 	{
 		ReadOnlyText centroideA;
